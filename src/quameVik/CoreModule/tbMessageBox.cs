@@ -19,14 +19,15 @@ namespace quameVik.CoreModule
 
 		public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
 		{
+			DialogResult[] answers = Answers[buttons];
 			NSAlert alert = new NSAlert { MessageText = caption, InformativeText = text };
 			alert.AlertStyle = icon == MessageBoxIcon.Error ? NSAlertStyle.Critical : icon == MessageBoxIcon.Warning ? NSAlertStyle.Warning : NSAlertStyle.Informational;
-			foreach (DialogResult answer in Answers[buttons])
+			foreach (DialogResult answer in answers)
 			{
 				alert.AddButton(answer.ToString());
 			}
 			// The first button returns 1000 (NSAlertFirstButtonReturn), the next 1001, and so on.
-			return Answers[buttons][alert.RunModal() - 1000];
+			return answers[alert.RunModal() - 1000];
 		}
 
 		public static void LogException(string text, string where)
