@@ -88,8 +88,7 @@ namespace lanriTec
         void UpdateMenuClick(NSMenuItem sender)
         {
             // Only an item with tag 0 starts an update check.
-            long tag = (long)sender.Tag;
-            if (tag == 0)
+            if (sender.Tag == 0)
             {
                 UpdateHelper.CheckSoftUpdate(true, null, null);
             }
