@@ -157,7 +157,7 @@ namespace lanriTec
 	[Register("AppDelegateWechat")]
 	public class AppDelegateWechat : NSApplicationDelegate
 	{
-		public static new AppDelegateWechat Instance{get{ return NSApplication.SharedApplication.Delegate as AppDelegateWechat; }}
+		public static AppDelegateWechat Instance{get{ return NSApplication.SharedApplication.Delegate as AppDelegateWechat; }}
 		MainWindowWechatController mainWindowController;
 
 		public MainWindowWechatController MWController{get{ return mainWindowController; }}
